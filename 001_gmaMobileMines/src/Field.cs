@@ -109,6 +109,19 @@ namespace gma.Mobile.Mines
 		}
 
 		/// <summary>
+		/// Marks the cell as a mine and counts it in each neighbour inside the field that is not
+		/// a mine itself.
+		/// </summary>
+		private void placeBomb(byte w, byte h)
+		{
+			Bombs[w,h] = ISBOMB;
+			for(int i=w-1;i<=w+1;i++)
+				for(int j=h-1;j<=h+1;j++)
+					if(i>=1 && j>=1 && i<=Width && j<=Height && Bombs[i,j] != ISBOMB)
+						Bombs[i,j]++;
+		}
+
+		/// <summary>
 		/// Clearing must come before placing, or bombs from the previous game would remain.
 		/// </summary>
 		public void Init()
