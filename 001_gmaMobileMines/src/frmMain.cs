@@ -87,6 +87,19 @@ namespace gma.Mobile.Mines
 
 
 
+		/// <summary>
+		/// The field is drawn at (1, 30); the face and the flag button sit in the strip above it.
+		/// </summary>
+		public frmMain()
+		{
+			InitializeComponent();
+			rcField = new Rectangle(1, 30, Field.DEFAULT_WIDTH * GamePresentation.DEFAULT_ELEMENTWIDTH,
+				Field.DEFAULT_HEIGHT * GamePresentation.DEFAULT_ELEMENTHEIGHT);
+			rcGameStart = new Rectangle(106, 3, 24, 24);
+			rcBlinkingFlag = new Rectangle(208, 3, 24, 24);
+			this.ClientSize = new Size(rcField.Right + 2, rcField.Bottom + 2);
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			base.Dispose( disposing );
@@ -236,12 +249,11 @@ namespace gma.Mobile.Mines
 
 		private void frmMain_Click(object sender, System.EventArgs e)
 		{
-			// MousePosition is in screen coordinates; subtracting the form's Left and Top makes it
-			// form-relative for the hit tests.
-			int x = Control.MousePosition.X;
-			int y = Control.MousePosition.Y;
-			x -= this.Left;
-			y -= this.Top;
+			// MousePosition is in screen coordinates; PointToClient makes it client-relative for
+			// the hit tests.
+			Point p = PointToClient(Control.MousePosition);
+			int x = p.X;
+			int y = p.Y;
 
 			// A tap on the flag image only toggles flag mode and is not passed on to the field.
 			if(rcBlinkingFlag.Contains(x,y))
@@ -274,10 +286,9 @@ namespace gma.Mobile.Mines
             // After the game ends the face keeps its final state instead of reacting to presses.
             if (this._game.IsGameOver())
                 return;
-			int x = Control.MousePosition.X;
-			int y = Control.MousePosition.Y;
-			x -= this.Left;
-			y -= this.Top;
+			Point p = PointToClient(Control.MousePosition);
+			int x = p.X;
+			int y = p.Y;
 			if(rcField.Contains(x,y))
 			    if(_gamePresentation != null)
 				    CurrentFaceState = FaceState.Scared;

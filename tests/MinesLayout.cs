@@ -1,0 +1,17 @@
+using System.Reflection;
+using gma.Mobile.Mines;
+
+/// <summary>Lays given mines on a field through Field's own placeBomb.</summary>
+static class MinesLayout
+{
+    public static void Place(Field field, byte[,] mines)
+    {
+        for (int w = 0; w <= field.Width; w++)
+            for (int h = 0; h <= field.Height; h++)
+                field.Bombs[w, h] = 0;
+        MethodInfo placeBomb = typeof(Field).GetMethod("placeBomb", BindingFlags.Instance | BindingFlags.NonPublic);
+        for (int k = 0; k < mines.GetLength(0); k++)
+            placeBomb.Invoke(field, new object[] { mines[k, 0], mines[k, 1] });
+        field.BombCount = (byte)mines.GetLength(0);
+    }
+}
