@@ -17,9 +17,12 @@ static class Ui
 
     public static T Get<T>(object target, string name)
     {
-        FieldInfo field = target.GetType().GetField(name, Any);
-        if (field != null)
-            return (T)field.GetValue(target);
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, Any);
+            if (field != null)
+                return (T)field.GetValue(target);
+        }
         return (T)target.GetType().GetProperty(name, Any).GetValue(target, null);
     }
 

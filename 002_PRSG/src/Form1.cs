@@ -56,7 +56,7 @@ namespace PRSG
             {
                 tn = new TreeNode();
                 string cPath = Directory.GetDirectories(path).GetValue(i).ToString();
-                string temp = cPath.Substring(cPath.LastIndexOfAny("\\".ToCharArray())+1);
+                string temp = cPath.Substring(cPath.LastIndexOf(Path.DirectorySeparatorChar)+1);
                 tn.Name = temp;
                 tn.Text = temp;
                 if (File.Exists(cPath + "\\_skip"))
@@ -106,7 +106,7 @@ namespace PRSG
             {
                 tn = new TreeNode();
                 string cPath = Directory.GetDirectories(TPath).GetValue(i).ToString();
-                string temp = cPath.Substring(cPath.LastIndexOfAny("\\".ToCharArray()) + 1);
+                string temp = cPath.Substring(cPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 tn.Name = temp;
                 tn.Text = temp;
                 tn.BackColor = System.Drawing.Color.AliceBlue;
@@ -122,11 +122,11 @@ namespace PRSG
         private void Form1_Shown(object sender, EventArgs e){
             // Directory of the executable, without a trailing separator. All build, tool and
             // package paths are built from it.
-            exPath = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf("\\"));
+            exPath = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar));
             string TPath = exPath + "\\" + "BUILDS\\";
-            string Sep = "\\";
-            // The process output and exit handlers update controls from threads other than the UI
-            // thread. This turns off the check that would otherwise throw there.
+            string Sep = Path.DirectorySeparatorChar.ToString();
+            // The process handlers reach the controls through SynchronizingObject; the check is off
+            // all the same.
             Control.CheckForIllegalCrossThreadCalls = false;
             for (int i = 0; i < Directory.GetDirectories(TPath).Length; i++)
             {
@@ -158,19 +158,19 @@ namespace PRSG
                     // An empty "_skip" file inside a package folder is what marks it as excluded.
                     // The matching DPI and language folders get the same marker so that the whole
                     // package is left out.
-                    File.Create(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "COMMON" + "\\" + packn + "\\_skip").Close();
+                    File.Create(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "common" + "\\" + packn + "\\_skip").Close();
                     for (int i = 0; i < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").Length; i++)
                     {
                         more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").GetValue(i).ToString();
                         // Guards the Substring below. The name starts at LastIndexOf + 1 and needs
                         // packn.Length + 1 characters, so shorter folder names are skipped instead
                         // of throwing.
-                        if (more.Length >= more.ToLower().LastIndexOf("\\") + packn.Length + 2)
+                        if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + packn.Length + 2)
                         {
                             // Matches folders whose name starts with the package name plus "_",
                             // ignoring case. For package "Phone", "phone_res" matches but
                             // "Phonebook" does not.
-                            if (more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, packn.Length + 1) == packn.ToLower() + "_")
+                            if (more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, packn.Length + 1) == packn.ToLower() + "_")
                             {
                                 File.Create(more + "\\_skip").Close();
                             }
@@ -183,9 +183,9 @@ namespace PRSG
                         for (int j = 0; j < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").Length; j++)
                         {
                             more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").GetValue(j).ToString();
-                            if (more.Length >= more.ToLower().LastIndexOf("\\") + packn.Length + 2)
+                            if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + packn.Length + 2)
                             {
-                                if (more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, packn.Length + 1) == packn.ToLower() + "_")
+                                if (more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, packn.Length + 1) == packn.ToLower() + "_")
                                 {
                                     File.Create(more + "\\_skip").Close();
                                 }
@@ -200,13 +200,13 @@ namespace PRSG
                     Current.SelectedImageIndex = 0;
                     // Clearing reverses every marker the exclusion branch created: common, DPI and
                     // all languages.
-                    File.Delete(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "COMMON" + "\\" + packn + "\\_skip");
+                    File.Delete(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "common" + "\\" + packn + "\\_skip");
                     for (int i = 0; i < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").Length; i++)
                     {
                         more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").GetValue(i).ToString();
-                        if (more.Length >= more.ToLower().LastIndexOf("\\") + packn.Length + 2)
+                        if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + packn.Length + 2)
                         {
-                            if (more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, packn.Length + 1) == packn.ToLower() + "_")
+                            if (more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, packn.Length + 1) == packn.ToLower() + "_")
                             {
                                 File.Delete(more + "\\_skip");
                             }
@@ -217,9 +217,9 @@ namespace PRSG
                         for (int j = 0; j < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").Length; j++)
                         {
                             more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").GetValue(j).ToString();
-                            if (more.Length >= more.ToLower().LastIndexOf("\\") + packn.Length + 2)
+                            if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + packn.Length + 2)
                             {
-                                if (more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, packn.Length + 1) == packn.ToLower() + "_")
+                                if (more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, packn.Length + 1) == packn.ToLower() + "_")
                                 {
                                     File.Delete(more + "\\_skip");
                                 }
@@ -250,7 +250,7 @@ namespace PRSG
         {
             Current = e.Node;
             string path = Application.ExecutablePath;
-            path = path.Substring(0, path.LastIndexOf("\\"));
+            path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
             // Each package can have a description page at info\<node text>\index.htm. Nodes
             // without one show info\404.htm.
             string html = path + "\\" + "info" + "\\" + Current.Text + "\\" + "index.htm";
@@ -266,7 +266,7 @@ namespace PRSG
             string TPath = exPath + "\\" + "BUILDS\\";
             LangSelect.Items.Clear();
             TPath += BuildSelect.Text + "\\";
-            string Sep = "\\";
+            string Sep = Path.DirectorySeparatorChar.ToString();
             for (int i = 0; i < Directory.GetDirectories(TPath).Length; i++)
             {
                 string temp = Directory.GetDirectories(TPath).GetValue(i).ToString();
@@ -317,8 +317,10 @@ namespace PRSG
             process1.StartInfo.CreateNoWindow = true;
             // Required for the Exited event to fire. The handler re-enables the toolbar.
             process1.EnableRaisingEvents = true;
+            // Output and exit handlers run on this form's thread, in the order they come.
+            process1.SynchronizingObject = this;
             process1.StartInfo.FileName = exPath + "\\tools\\build.cmd";
-            process1.StartInfo.WorkingDirectory = exPath + "\\";
+            process1.StartInfo.WorkingDirectory = exPath + Path.DirectorySeparatorChar;
             // Adds to the inherited environment. The script reads the chosen version, locale and
             // compression from these variables.
             process1.StartInfo.EnvironmentVariables.Add("VERSION",BuildSelect.Text);
@@ -354,12 +356,12 @@ namespace PRSG
                 return;
             }
             System.IO.StreamWriter SW = System.IO.File.CreateText(saveFileDialog1.FileName);
-            string[] test4 = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "COMMON" + "\\");
+            string[] test4 = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "common" + "\\");
             for (int i = 0; i < test4.Length; i++)
             {
                 if (File.Exists(test4.GetValue(i).ToString() + "\\_skip"))
                 {
-                    SW.WriteLine(test4.GetValue(i).ToString().Substring(test4.GetValue(i).ToString().LastIndexOf("\\") + 1));
+                    SW.WriteLine(test4.GetValue(i).ToString().Substring(test4.GetValue(i).ToString().LastIndexOf(Path.DirectorySeparatorChar) + 1));
                 }
             }
             SW.Close();
@@ -383,16 +385,16 @@ namespace PRSG
             while (!SR.EndOfStream)
             {
                 string str = SR.ReadLine();
-                if (Directory.Exists(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "COMMON" + "\\" + str))
+                if (Directory.Exists(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "common" + "\\" + str))
                 {
-                    File.Create(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "COMMON" + "\\" + str + "\\_skip").Close();
+                    File.Create(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "common" + "\\" + str + "\\_skip").Close();
                     string more;
                     for (int i = 0; i < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").Length; i++)
                     {
                         more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + "DPI" + "\\").GetValue(i).ToString();
-                        if (more.Length >= more.ToLower().LastIndexOf("\\") + str.Length + 2)
+                        if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + str.Length + 2)
                         {
-                            if (more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, str.Length + 1) == str.ToLower() + "_")
+                            if (more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, str.Length + 1) == str.ToLower() + "_")
                             {
                                 File.Create(more + "\\_skip").Close();
                             }
@@ -403,9 +405,9 @@ namespace PRSG
                         for (int j = 0; j < Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").Length; j++)
                         {
                             more = Directory.GetDirectories(exPath + "\\" + "BUILDS\\" + BuildSelect.Text + "\\" + LangSelect.Items[i].ToString() + "\\").GetValue(j).ToString();
-                            if (more.Length >= more.ToLower().LastIndexOf("\\") + str.Length+2)
+                            if (more.Length >= more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + str.Length+2)
                             {
-                                if ( more.ToLower().Substring(more.ToLower().LastIndexOf("\\") + 1, str.Length + 1) == str.ToLower() + "_")
+                                if ( more.ToLower().Substring(more.ToLower().LastIndexOf(Path.DirectorySeparatorChar) + 1, str.Length + 1) == str.ToLower() + "_")
                                 {
                                     File.Create(more + "\\_skip").Close();
                                 }
@@ -429,10 +431,11 @@ namespace PRSG
             process1.StartInfo.UseShellExecute = false;
             process1.StartInfo.CreateNoWindow = true;
             process1.EnableRaisingEvents = true;
+            process1.SynchronizingObject = this;
             // After Clear, the script's environment holds only KITCHENPATH, the folder of the
             // chosen build.
             process1.StartInfo.EnvironmentVariables.Clear();
-            process1.StartInfo.WorkingDirectory = exPath + "\\";
+            process1.StartInfo.WorkingDirectory = exPath + Path.DirectorySeparatorChar;
             process1.StartInfo.FileName = exPath + "\\tools\\prepare.cmd";
             process1.StartInfo.EnvironmentVariables.Add("KITCHENPATH", exPath + "\\" + "BUILDS\\" + BuildSelect.Text);
             process1.Exited += new EventHandler(process1_Exited);
@@ -455,8 +458,6 @@ namespace PRSG
         }
         void process1_Exited(object sender, EventArgs e)
         {
-            // Releases the process handle. The object is replaced on the next run.
-            process1.Close();
             toolStripButton2.Enabled = true;
             toolStripButton1.Enabled = true;
             toolStripButton3.Enabled = false;
