@@ -44,7 +44,7 @@ static class Ui
         closer.Interval = 50;
         closer.Tick += delegate
         {
-            foreach (Form form in new List<Form>(EnumerateForms()))
+            foreach (Form form in EnumerateForms())
             {
                 FieldInfo text = form.GetType().GetField("msgbox_text", Any);
                 if (text == null || !form.Visible)
@@ -59,10 +59,32 @@ static class Ui
         return shown;
     }
 
-    static IEnumerable<Form> EnumerateForms()
+    /// <summary>Runs the action and answers the first T form that it shows.</summary>
+    public static void Dialog<T>(Action action, Action<T> answer) where T : Form
     {
+        Timer answering = new Timer();
+        answering.Interval = 50;
+        answering.Tick += delegate
+        {
+            foreach (Form form in EnumerateForms())
+                if (form is T && form.Visible)
+                {
+                    answering.Stop();
+                    answer((T)form);
+                    return;
+                }
+        };
+        answering.Start();
+        try { action(); }
+        finally { answering.Dispose(); }
+    }
+
+    static List<Form> EnumerateForms()
+    {
+        List<Form> forms = new List<Form>();
         foreach (Form form in Application.OpenForms)
-            yield return form;
+            forms.Add(form);
+        return forms;
     }
 
     /// <summary>Puts the cursor on the form's client point and lets the form handle a click there.</summary>

@@ -66,6 +66,8 @@ namespace gma.Mobile.Mines
 		private Graphics 	grp;
 		private GameMode 	gameMode;
 		private bool showMsgBoxWhenMovePass;
+		private IGameComm	comm;
+		private bool		fieldSent;
 
 		private bool    	FlagModeOn;
 		private int    	timerCount,fourCounter;
@@ -98,6 +100,7 @@ namespace gma.Mobile.Mines
 			rcGameStart = new Rectangle(106, 3, 24, 24);
 			rcBlinkingFlag = new Rectangle(208, 3, 24, 24);
 			this.ClientSize = new Size(rcField.Right + 2, rcField.Bottom + 2);
+			this.Closed += new System.EventHandler(this.frmMain_Closed);
 		}
 
 		protected override void Dispose( bool disposing )
@@ -261,7 +264,22 @@ namespace gma.Mobile.Mines
 				FlagModeOn = !FlagModeOn;
 				return;
 			}
-            
+			// In a network game a click moves only in this side's turn; the move is made on the
+			// other side too, and then this side waits for the other's moves.
+			if(comm != null)
+			{
+				if(!rcField.Contains(x,y) || ((GameBase)_game).CurrentPlayer != LocalPlayer)
+					return;
+				FieldClick(x,y);
+				SendMove(x,y);
+				WaitForMove();
+				return;
+			}
+			FieldClick(x,y);
+		}
+
+		private void FieldClick(int x, int y)
+		{
 			if(rcField.Contains(x,y))
 			{
 			    if(_gamePresentation != null)
@@ -315,6 +333,7 @@ namespace gma.Mobile.Mines
 
 		private void menuNewGame_Click(object sender, System.EventArgs e)
 		{
+			StopWaiting();
 		    this._game = new SinglePlayerGame(Field.DEFAULT_WIDTH,Field.DEFAULT_HEIGHT,Field.DEFAULT_BOMBCOUNT);
 			_gamePresentation = new GamePresentation(ref _game,grp,1,30);
 			_gamePresentation.OnGameOver+=new OnGameOverEvent(this.GameOver);
@@ -336,8 +355,13 @@ namespace gma.Mobile.Mines
 			frmStartMultiplayer frm = new frmStartMultiplayer();
 			if (DialogResult.OK != frm.ShowDialog())
 				return;
+			StopWaiting();
 			gameMode = frm.GameMode;
 			showMsgBoxWhenMovePass = frm.ShowMessageBoxWhenMovePass;
+			// The host plays Red and sends its field with its first move; the guest plays Blue.
+			if (gameMode != GameMode.HotSeat)
+				comm = frm.Comm;
+			fieldSent = (gameMode != GameMode.Host);
 			this._game = new MultiPlayerGame(Field.DEFAULT_WIDTH,Field.DEFAULT_HEIGHT,Field.DEFAULT_BOMBCOUNT);
 			_gamePresentation = new GamePresentation(ref _game,grp,1,30);
 			_gamePresentation.OnGameOver+=new OnGameOverEvent(this.GameOver);
@@ -353,6 +377,58 @@ namespace gma.Mobile.Mines
             this.labelBlue.Text = 0.ToString();
 			CurrentFaceState = FaceState.Smile;
 			_gamePresentation.Redraw();
+			if (comm != null)
+				WaitForMove();
+		}
+
+		private Player LocalPlayer
+		{
+			get { return (gameMode == GameMode.Guest) ? Player.Blue : Player.Red; }
+		}
+
+		/// <summary>
+		/// A move is the clicked point as two shorts; the host's first move carries its Bombs after
+		/// them.
+		/// </summary>
+		private void SendMove(int x, int y)
+		{
+			byte[] move = new byte[4 + (fieldSent ? 0 : _game.GetField().Bombs.Length)];
+			BitConverter.GetBytes((short)x).CopyTo(move, 0);
+			BitConverter.GetBytes((short)y).CopyTo(move, 2);
+			Buffer.BlockCopy(_game.GetField().Bombs, 0, move, 4, move.Length - 4);
+			fieldSent = true;
+			comm.Send(move);
+		}
+
+		/// <summary>
+		/// Makes the other side's moves while it is its turn. A receive that ends empty (time-out
+		/// or cancel) is tried again until the game is over or replaced or the window is closed.
+		/// </summary>
+		private void WaitForMove()
+		{
+			IGame game = _game;
+			IGameComm gameComm = comm;
+			while (comm == gameComm && _game == game && !game.IsGameOver()
+				&& ((GameBase)game).CurrentPlayer != LocalPlayer)
+			{
+				byte[] move = gameComm.Receive();
+				if (move.Length < 4 || comm != gameComm || _game != game)
+					continue;
+				Buffer.BlockCopy(move, 4, game.GetField().Bombs, 0, move.Length - 4);
+				FieldClick(BitConverter.ToInt16(move, 0), BitConverter.ToInt16(move, 2));
+			}
+		}
+
+		private void StopWaiting()
+		{
+			if (comm != null)
+				comm.CancelReceive();
+			comm = null;
+		}
+
+		private void frmMain_Closed(object sender, System.EventArgs e)
+		{
+			StopWaiting();
 		}
 
 		private void menuAbout_Click(object sender, System.EventArgs e)

@@ -194,6 +194,14 @@ namespace gma.Mobile.Mines
 			}
 		}
 
+		/// <summary>
+		/// The connection that the handshake made, for the network game to use.
+		/// </summary>
+		public IGameComm Comm
+		{
+			get { return comm; }
+		}
+
 		public bool ShowMessageBoxWhenMovePass
 		{
 			get
@@ -237,6 +245,8 @@ namespace gma.Mobile.Mines
 							LogWrite("Failed!");
 							return;
 						}
+						// Receive has pointed RemoteIPAddress at the guest, which now waits for this.
+						comm.Send(UdpComm.HANDSHAKE);
 						break;
 					}
 				case GameMode.Guest :
