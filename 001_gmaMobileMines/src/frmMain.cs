@@ -169,7 +169,7 @@ namespace gma.Mobile.Mines
             this.labelBlue.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
             this.labelBlue.ForeColor = System.Drawing.Color.Blue;
             this.labelBlue.Location = new System.Drawing.Point(152, 8);
-            this.labelBlue.Size = new System.Drawing.Size(28, 16);
+            this.labelBlue.Size = new System.Drawing.Size(28, 20);
             this.labelBlue.Text = "0";
             this.labelBlue.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
@@ -178,7 +178,7 @@ namespace gma.Mobile.Mines
             this.labelRed.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
             this.labelRed.ForeColor = System.Drawing.Color.Red;
             this.labelRed.Location = new System.Drawing.Point(56, 8);
-            this.labelRed.Size = new System.Drawing.Size(28, 16);
+            this.labelRed.Size = new System.Drawing.Size(28, 20);
             this.labelRed.Text = "0";
             this.labelRed.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
