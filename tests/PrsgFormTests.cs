@@ -124,7 +124,7 @@ public class PrsgFormTests : IDisposable
     }
 
     [Fact]
-    public void SelectingANodeNavigatesTheAboutTab()
+    public void SelectingANodeMakesItCurrentAndNavigatesWithoutThrowing()
     {
         Pick("0409");
         Part<TreeView>("PackList").SelectedNode = Node("SYS\\Phone");
