@@ -14,4 +14,12 @@ static class MinesLayout
             placeBomb.Invoke(field, new object[] { mines[k, 0], mines[k, 1] });
         field.BombCount = (byte)mines.GetLength(0);
     }
+
+    /// <summary>Fourteen mines along the top row, so row 2 holds numbers and below it is empty.</summary>
+    public static byte[,] TopRow()
+    {
+        byte[,] mines = new byte[14, 2];
+        for (byte w = 0; w < 14; w++) { mines[w, 0] = (byte)(w + 1); mines[w, 1] = 1; }
+        return mines;
+    }
 }

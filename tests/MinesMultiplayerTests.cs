@@ -7,17 +7,9 @@ using System.Windows.Forms;
 using gma.Mobile.Mines;
 using Xunit;
 
-/// <summary>The two-player jobs of Mines: hot seat on one frmMain, and two frmMains joined.</summary>
+/// <summary>The two-player jobs of Mines: hot seat, UdpComm, and each network role through frmMain.</summary>
 public class MinesMultiplayerTests
 {
-    /// <summary>Fourteen mines along the top row, so row 2 holds numbers and below it is empty.</summary>
-    static byte[,] TopRow()
-    {
-        byte[,] mines = new byte[14, 2];
-        for (byte w = 0; w < 14; w++) { mines[w, 0] = (byte)(w + 1); mines[w, 1] = 1; }
-        return mines;
-    }
-
     static List<string> ClickCell(frmMain form, int i, int j)
     {
         return Ui.Answer(() => Ui.ClickAt(form, 1 + (i - 1) * 17 + 8, 30 + (j - 1) * 17 + 8));
@@ -44,7 +36,7 @@ public class MinesMultiplayerTests
             Label red = Ui.Get<Label>(form, "labelRed"), blue = Ui.Get<Label>(form, "labelBlue");
             Assert.True(red.Visible && blue.Visible);
             Assert.False(Ui.Get<Label>(form, "labelTime").Visible);
-            MinesLayout.Place(game.GetField(), TopRow());
+            MinesLayout.Place(game.GetField(), MinesLayout.TopRow());
 
             Assert.Empty(ClickCell(form, 1, 1));
             Assert.Equal(CellState.FlagRed, game.GetField().CellStates[1, 1]);
@@ -116,7 +108,7 @@ public class MinesMultiplayerTests
         using (frmMain host = NetworkSide(GameMode.Host, comm))
         {
             MultiPlayerGame game = Ui.Get<MultiPlayerGame>(host, "_game");
-            MinesLayout.Place(game.GetField(), TopRow());
+            MinesLayout.Place(game.GetField(), MinesLayout.TopRow());
             // A click while the guest is to move does nothing.
             Func<byte[]> flag = Move(2, 1);
             bool ignored = false;
@@ -152,7 +144,7 @@ public class MinesMultiplayerTests
         using (frmMain guest = NetworkSide(GameMode.Guest, comm))
         {
             Field hostField = new Field();
-            MinesLayout.Place(hostField, TopRow());
+            MinesLayout.Place(hostField, MinesLayout.TopRow());
             comm.Inbox.Enqueue(Move(1, 2, hostField));
             Ui.Call(guest, "WaitForMove");
             MultiPlayerGame game = Ui.Get<MultiPlayerGame>(guest, "_game");

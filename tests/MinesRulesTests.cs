@@ -2,7 +2,7 @@ using System.Drawing;
 using gma.Mobile.Mines;
 using Xunit;
 
-/// <summary>The rules under the Mines jobs: the single-player game and GamePresentation.</summary>
+/// <summary>The rules under the Mines jobs: both games and GamePresentation.</summary>
 public class MinesRulesTests
 {
     static SinglePlayerGame Single(byte[,] mines)
@@ -46,6 +46,27 @@ public class MinesRulesTests
         game.SetFlag(2, 1);
         Assert.Equal(CellState.Open, game.GetField().CellStates[2, 1]);
         Assert.Equal(0, game.FlagCount);
+    }
+
+    [Fact]
+    public void TwoPlayerGameIgnoresTakenCellsAndIsWonOnlyPastFlagsToWin()
+    {
+        MultiPlayerGame game = new MultiPlayerGame(Field.DEFAULT_WIDTH, Field.DEFAULT_HEIGHT, Field.DEFAULT_BOMBCOUNT);
+        MinesLayout.Place(game.GetField(), MinesLayout.TopRow());
+        Player? winner = null;
+        game.OnGameOver += delegate (Player p) { winner = p; };
+        game.ClickCell(1, 2);
+        game.ClickCell(1, 2);
+        Assert.Equal(Player.Blue, game.CurrentPlayer);
+        game.ClickCell(1, 1);
+        game.SetFlag(1, 1);
+        Assert.Equal(1, game.FlagCount);
+        Assert.Equal(Player.Blue, game.CurrentPlayer);
+        for (byte w = 2; w <= game.FlagsToWin; w++)
+            game.ClickCell(w, 1);
+        Assert.Null(winner);
+        game.ClickCell((byte)(game.FlagsToWin + 1), 1);
+        Assert.Equal(Player.Blue, winner);
     }
 
     [Fact]
