@@ -28,10 +28,9 @@ public class MinesFormTests : IDisposable
     bool FlagModeOn { get { return Ui.Get<bool>(form, "FlagModeOn"); } }
     Label LabelTime { get { return Ui.Get<Label>(form, "labelTime"); } }
 
-    /// <summary>Clicks the middle of cell (i, j) of the field drawn at (1, 30).</summary>
     List<string> ClickCell(int i, int j)
     {
-        return Ui.Answer(() => Ui.ClickAt(form, 1 + (i - 1) * 17 + 8, 30 + (j - 1) * 17 + 8));
+        return MinesLayout.ClickCell(form, i, j);
     }
 
     void ClickFlagButton()

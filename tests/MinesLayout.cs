@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
 using gma.Mobile.Mines;
 
-/// <summary>Lays given mines on a field through Field's own placeBomb.</summary>
+/// <summary>Mines test helpers: layouts laid through Field's own placeBomb, and cell clicks.</summary>
 static class MinesLayout
 {
     public static void Place(Field field, byte[,] mines)
@@ -21,5 +23,17 @@ static class MinesLayout
         byte[,] mines = new byte[14, 2];
         for (byte w = 0; w < 14; w++) { mines[w, 0] = (byte)(w + 1); mines[w, 1] = 1; }
         return mines;
+    }
+
+    /// <summary>The client point in the middle of cell (i, j) of the field frmMain draws at (1, 30).</summary>
+    public static Point Cell(int i, int j)
+    {
+        return new Point(1 + (i - 1) * 17 + 8, 30 + (j - 1) * 17 + 8);
+    }
+
+    /// <summary>Clicks cell (i, j) on the form and returns the message boxes it opened.</summary>
+    public static List<string> ClickCell(frmMain form, int i, int j)
+    {
+        return Ui.Answer(() => Ui.ClickAt(form, Cell(i, j).X, Cell(i, j).Y));
     }
 }

@@ -10,11 +10,6 @@ using Xunit;
 /// <summary>The two-player jobs of Mines: hot seat, UdpComm, and each network role through frmMain.</summary>
 public class MinesMultiplayerTests
 {
-    static List<string> ClickCell(frmMain form, int i, int j)
-    {
-        return Ui.Answer(() => Ui.ClickAt(form, 1 + (i - 1) * 17 + 8, 30 + (j - 1) * 17 + 8));
-    }
-
     static void StartMultiplayer(frmMain form, bool showMessage)
     {
         Ui.Dialog<frmStartMultiplayer>(() => form.Menu.MenuItems[0].MenuItems[1].PerformClick(), dialog =>
@@ -38,19 +33,19 @@ public class MinesMultiplayerTests
             Assert.False(Ui.Get<Label>(form, "labelTime").Visible);
             MinesLayout.Place(game.GetField(), MinesLayout.TopRow());
 
-            Assert.Empty(ClickCell(form, 1, 1));
+            Assert.Empty(MinesLayout.ClickCell(form, 1, 1));
             Assert.Equal(CellState.FlagRed, game.GetField().CellStates[1, 1]);
             Assert.Equal("1", red.Text);
-            Assert.Equal(new[] { ": Now is Blue's Turn." }, ClickCell(form, 1, 2));
+            Assert.Equal(new[] { ": Now is Blue's Turn." }, MinesLayout.ClickCell(form, 1, 2));
             Assert.True(blue.Enabled);
             Assert.False(red.Enabled);
-            ClickCell(form, 2, 1);
+            MinesLayout.ClickCell(form, 2, 1);
             Assert.Equal(CellState.FlagBlue, game.GetField().CellStates[2, 1]);
             Assert.Equal("1", blue.Text);
-            Assert.Equal(new[] { ": Now is Red's Turn." }, ClickCell(form, 2, 2));
+            Assert.Equal(new[] { ": Now is Red's Turn." }, MinesLayout.ClickCell(form, 2, 2));
             List<string> shown = new List<string>();
             for (int i = 3; i <= 14; i++)
-                shown.AddRange(ClickCell(form, i, 1));
+                shown.AddRange(MinesLayout.ClickCell(form, i, 1));
             Assert.Equal(new[] { "Game over: Player Red win." }, shown);
 
             Ui.Dialog<frmStartMultiplayer>(() => form.Menu.MenuItems[0].MenuItems[1].PerformClick(),
@@ -94,8 +89,8 @@ public class MinesMultiplayerTests
     static Func<byte[]> Move(int i, int j, Field field = null)
     {
         byte[] move = new byte[4 + (field == null ? 0 : field.Bombs.Length)];
-        BitConverter.GetBytes((short)(1 + (i - 1) * 17 + 8)).CopyTo(move, 0);
-        BitConverter.GetBytes((short)(30 + (j - 1) * 17 + 8)).CopyTo(move, 2);
+        BitConverter.GetBytes((short)MinesLayout.Cell(i, j).X).CopyTo(move, 0);
+        BitConverter.GetBytes((short)MinesLayout.Cell(i, j).Y).CopyTo(move, 2);
         if (field != null)
             Buffer.BlockCopy(field.Bombs, 0, move, 4, field.Bombs.Length);
         return () => move;
@@ -114,12 +109,12 @@ public class MinesMultiplayerTests
             bool ignored = false;
             comm.Inbox.Enqueue(() =>
             {
-                ClickCell(host, 5, 5);
+                MinesLayout.ClickCell(host, 5, 5);
                 ignored = game.GetField().CellStates[5, 5] == CellState.Closed && comm.Sent.Count == 1;
                 return flag();
             });
             comm.Inbox.Enqueue(Move(1, 5));
-            ClickCell(host, 1, 2);
+            MinesLayout.ClickCell(host, 1, 2);
             Assert.Equal(4 + 15 * 15, comm.Sent[0].Length);
             Assert.Equal(game.GetField().Bombs[14, 1], comm.Sent[0][4 + 14 * 15 + 1]);
             Assert.True(ignored);
@@ -130,7 +125,7 @@ public class MinesMultiplayerTests
 
             List<string> shown = new List<string>();
             for (int i = 1; i <= 14; i += (i == 1) ? 2 : 1)
-                shown.AddRange(ClickCell(host, i, 1));
+                shown.AddRange(MinesLayout.ClickCell(host, i, 1));
             Assert.Equal(new[] { "Game over: Player Red win." }, shown);
             Assert.Equal(14, comm.Sent.Count);
             Assert.Equal(4, comm.Sent[13].Length);
@@ -152,9 +147,9 @@ public class MinesMultiplayerTests
             Assert.Equal(CellState.Open, game.GetField().CellStates[1, 2]);
             Assert.Equal(Player.Blue, game.CurrentPlayer);
 
-            ClickCell(guest, 2, 1);
+            MinesLayout.ClickCell(guest, 2, 1);
             comm.Inbox.Enqueue(() => { guest.Menu.MenuItems[0].MenuItems[0].PerformClick(); return new byte[0]; });
-            ClickCell(guest, 1, 5);
+            MinesLayout.ClickCell(guest, 1, 5);
             Assert.Equal(2, comm.Sent.Count);
             Assert.Equal(CellState.FlagBlue, game.GetField().CellStates[2, 1]);
             Assert.IsType<SinglePlayerGame>(Ui.Get<IGame>(guest, "_game"));
