@@ -48,8 +48,16 @@ public class MinesMultiplayerTests
                 shown.AddRange(MinesLayout.ClickCell(form, i, 1));
             Assert.Equal(new[] { "Game over: Player Red win." }, shown);
 
-            Ui.Dialog<frmStartMultiplayer>(() => form.Menu.MenuItems[0].MenuItems[1].PerformClick(),
-                dialog => Ui.Get<Button>(dialog, "btnCancel").PerformClick());
+            // A guest without a host address fails and may cancel.
+            string log = null;
+            Ui.Dialog<frmStartMultiplayer>(() => form.Menu.MenuItems[0].MenuItems[1].PerformClick(), dialog =>
+            {
+                Ui.Get<RadioButton>(dialog, "radioButtonGuest").Checked = true;
+                Ui.Get<Button>(dialog, "btnStart").PerformClick();
+                log = Ui.Get<TextBox>(dialog, "textBoxLog").Text;
+                Ui.Get<Button>(dialog, "btnCancel").PerformClick();
+            });
+            Assert.EndsWith("Failed!\r\n", log);
             Assert.Same(game, Ui.Get<IGame>(form, "_game"));
         }
     }

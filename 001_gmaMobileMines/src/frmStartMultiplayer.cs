@@ -237,8 +237,8 @@ namespace gma.Mobile.Mines
 					{
 						LogWrite("Waiting for handshake ...");
 						comm.Port = (int)numericUpDownPort.Value;
-						// Receive blocks the UI thread until a datagram arrives or CancelReceive
-						// is called.
+						// Receive pumps messages while it waits, so Cancel can end it through
+						// CancelReceive.
 						handshake_remote = comm.Receive();
 						if (!HandshakeMatches(handshake_remote))
 						{
@@ -252,9 +252,14 @@ namespace gma.Mobile.Mines
 				case GameMode.Guest :
 					{
 						LogWrite("Sending handshake ...");
-						// IPAddress.Parse throws FormatException on an empty or malformed address,
-						// and no handler catches it here.
-						comm.RemoteIPAddress = System.Net.IPAddress.Parse(txtHostAdress.Text);
+						// An empty or malformed address fails here, and the dialog stays open.
+						System.Net.IPAddress hostAddress;
+						if (!System.Net.IPAddress.TryParse(txtHostAdress.Text, out hostAddress))
+						{
+							LogWrite("Failed!");
+							return;
+						}
+						comm.RemoteIPAddress = hostAddress;
 						comm.Port = (int)numericUpDownPort.Value;
 						// The guest sends first and then waits, so the host must already be
 						// waiting in Receive on the same port.
