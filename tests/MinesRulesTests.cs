@@ -81,6 +81,8 @@ public class MinesRulesTests
         int closed = ((GameBase)game).ClosedCount;
         presentation.Click(1 + 14 * 17, 30);
         presentation.Click(1, 30 + 14 * 17);
+        presentation.Click(1 - 20, 30 + 8);
+        presentation.Click(1 + 8, 30 - 20);
         Assert.Equal(closed, ((GameBase)game).ClosedCount);
     }
 

@@ -204,13 +204,15 @@ namespace gma.Mobile.Mines
         private void ClickInternal(int x, int y, bool IsSetFlag)
         {
             if (_game.IsGameOver()) return;
-            // Coordinates past the field's arrays throw IndexOutOfRangeException, which is
-            // swallowed so the click has no effect.
+            // Points left of or above the field would map to cell 0 or 1, so they have no effect;
+            // coordinates past the field's arrays throw IndexOutOfRangeException, which is
+            // swallowed so the click has no effect either.
+            if (x < xOffset || y < yOffset) return;
             try
             {
                 // The division is on ints before the float cast, so Floor changes nothing and the
                 // result truncates toward zero. With x 40, offset 0 and width 17: 40 / 17 = 2,
-                // giving cell 3. Points up to 16 pixels left of the offset also map to cell 1.
+                // giving cell 3.
                 byte i = (byte)(Math.Floor((float)((x - xOffset) / ElementWidth)) + 1);
                 byte j = (byte)(Math.Floor((float)((y - yOffset) / ElementHeight)) + 1);
                 if (IsSetFlag)
