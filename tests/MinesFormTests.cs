@@ -127,8 +127,11 @@ public class MinesFormTests : IDisposable
         Assert.Equal(CellState.FlagRed, Field.CellStates[3, 3]);
         ClickCell(3, 3);
         Assert.Equal(CellState.Closed, Field.CellStates[3, 3]);
+        Ui.Set(form, "_flagBlinkOn", true);
         ClickFlagButton();
         Assert.False(FlagModeOn);
+        Tick();
+        Assert.False(Ui.Get<bool>(form, "_flagBlinkOn"));
         ClickCell(3, 3);
         Assert.Equal(CellState.Open, Field.CellStates[3, 3]);
     }

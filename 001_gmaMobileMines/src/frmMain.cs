@@ -463,11 +463,14 @@ namespace gma.Mobile.Mines
 				this.labelTime.Text = string.Format(TIMER_TEXT,timerCount);
 				fourCounter = 0;
 			}
-			// The flag blinks only in singleplayer, where the flag image is drawn.
+			// The flag blinks only in singleplayer, where the flag image is drawn, and turns white
+			// again once flag mode is off.
 			if(!this._game.IsMultiplayer())
             {
                 if(FlagModeOn)
 			        FlagBlinkOn = !FlagBlinkOn;
+                else if(FlagBlinkOn)
+                    FlagBlinkOn = false;
             }
 		}
 
