@@ -99,8 +99,10 @@ namespace gma.Mobile.Mines
                 System.Threading.Thread.Sleep(200);
                 System.Windows.Forms.Application.DoEvents();
             }
-            // Closing here frees the port for the next Send or Receive.
+            // Closing here frees the port for the next Send or Receive; the listener thread ends
+            // before a next Receive can start, so its late CancelReceive cannot end that one.
             listener.Close();
+            loopThread.Join();
             return _inBuffer;
         }
 

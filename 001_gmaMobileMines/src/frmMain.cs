@@ -86,6 +86,7 @@ namespace gma.Mobile.Mines
 		private byte[]    soundSiren;
 		private byte[]    soundExplode;
 		private byte[]	soundPlop;
+		private GCHandle[]	soundPins;
 
 
 
@@ -105,6 +106,14 @@ namespace gma.Mobile.Mines
 
 		protected override void Dispose( bool disposing )
 		{
+			// A sound still playing is stopped before its buffer is let go.
+			if(soundPins != null)
+			{
+				WCE_PlaySoundBytes(null,IntPtr.Zero,0);
+				foreach(GCHandle pin in soundPins)
+					pin.Free();
+				soundPins = null;
+			}
 			base.Dispose( disposing );
 		}
 
@@ -338,6 +347,7 @@ namespace gma.Mobile.Mines
 			_gamePresentation = new GamePresentation(ref _game,grp,1,30);
 			_gamePresentation.OnGameOver+=new OnGameOverEvent(this.GameOver);
 			timerCount = 0;
+			fourCounter = 0;
 			// Disabling before enabling restarts the timer interval from zero for the new game.
 			this.timer.Enabled = false;
 			this.timer.Enabled = true;
@@ -549,6 +559,11 @@ namespace gma.Mobile.Mines
 			soundPlop = new byte[stream.Length];
 			stream.Read(soundPlop,0,(int)stream.Length);
 			stream.Close();
+
+			// SND_ASYNC reads a buffer after PlaySound returns, so the buffers stay pinned until
+			// Dispose.
+			soundPins = new GCHandle[] { GCHandle.Alloc(soundSiren,GCHandleType.Pinned),
+				GCHandle.Alloc(soundExplode,GCHandleType.Pinned), GCHandle.Alloc(soundPlop,GCHandleType.Pinned) };
 		}
 		/// <summary>
 		/// Only Explode, Siren and Plop map to loaded sound buffers; any other value plays nothing.
