@@ -165,6 +165,8 @@ public class PrsgFormTests : IDisposable
         File.AppendAllText(list, "Unknown\n");
         AnswerDialog("openFileDialog1", list, "открытьToolStripButton");
         Assert.Equal(8, Markers().Length);
+        // The list is let go once read, so it can be written again.
+        File.WriteAllText(list, "Phone\n");
         Assert.Equal(System.Drawing.Color.LightCoral, Node("SYS\\Phone").BackColor);
     }
 

@@ -416,6 +416,7 @@ namespace PRSG
                     }
                 }
             }
+            SR.Close();
             // Reloads the tree so the colours show the markers just created.
             InitBuild(BuildSelect.Text, LangSelect.Text);
         }
